@@ -8,6 +8,8 @@ using Il2Cpp;
 using Unity.Netcode;
 using Il2CppFriendlyFoe;
 
+[assembly: MelonInfo(typeof(PitOfGoblinSpawner.SpawnerMod), "PitOfGoblinSpawner", "1.0.0", "Unknown")]
+
 namespace PitOfGoblinSpawner
 {
     public class SpawnerMod : MelonMod
