@@ -13,7 +13,6 @@ namespace MelonLoader
         public static void Warning(string text) => System.Console.WriteLine("[Warning] " + text);
     }
 
-    [System.AttributeUsage(System.AttributeTargets.Assembly)]
     public class MelonInfoAttribute : System.Attribute
     {
         public MelonInfoAttribute(System.Type type, string name, string version, string author) { Type = type; }

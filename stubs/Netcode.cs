@@ -29,6 +29,6 @@ namespace Unity.Netcode
     public class NetworkObject : MonoBehaviour
     {
         public bool IsSpawned;
-        public void Spawn(bool destroyWithScene = false) => IsSpawned = true;
+        public void Spawn(bool destroyWithScene) => IsSpawned = true;
     }
 }
