@@ -9,7 +9,7 @@ namespace Il2CppInterop.Runtime.InteropTypes
 
 namespace Il2CppInterop.Runtime.InteropTypes.Arrays
 {
-    public class Il2CppReferenceArray<T> : Il2CppObjectBase
+    public class Il2CppReferenceArray<T>
     {
         private readonly T[] items;
         public Il2CppReferenceArray(T[] items) { this.items = items; }
