@@ -98,10 +98,10 @@ namespace PitOfGoblinSpawner
                     // pickupSpawner reference stays valid.
                     UnityEngine.Object.DontDestroyOnLoad(go);
                     pickupSpawner = go.AddComponent<SpawnerPickups>();
-                    if (database != null)
-                        pickupSpawner.m_database = database;
                 }
             }
+            if (database != null && pickupSpawner.m_database == null)
+                pickupSpawner.m_database = database;
 
             // Strategy 1: Use SpawnerDatabase pickups
             if (database != null && database.m_pickups != null && database.m_pickups.Count > 0)

@@ -109,6 +109,15 @@ public class SpawnerModTests
     }
 
     [Fact]
+    public void DatabaseFoundOnReloadReachesTheSpawnerCreatedBeforeIt()
+    {
+        Frame(KeyCode.F5);
+        Database("Sword");
+        Frame(click: "Reload Items");
+        Assert.Contains("Spawned Sword at (0, 0, 0)", Frame(click: "Player/Sword"));
+    }
+
+    [Fact]
     public void NetworkItemSpawnsOnlyAsServerByThePlayerElseCameraElseOrigin()
     {
         Prefab("Crate", true);
