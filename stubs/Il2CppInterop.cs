@@ -21,9 +21,8 @@ namespace Il2CppInterop.Runtime.InteropTypes.Arrays
 namespace Il2CppSystem.Collections.Generic
 {
     public interface IReadOnlyCollection<T> { int Count { get; } }
-    public interface IReadOnlyList<T> : IReadOnlyCollection<T> { T this[int index] { get; } }
 
-    public class List<T> : Il2CppInterop.Runtime.InteropTypes.Il2CppObjectBase, IReadOnlyList<T>
+    public class List<T> : Il2CppInterop.Runtime.InteropTypes.Il2CppObjectBase, IReadOnlyCollection<T>
     {
         private readonly System.Collections.Generic.List<T> items = new System.Collections.Generic.List<T>();
         public int Count => items.Count;

@@ -46,10 +46,9 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
     }
 
-    public class Behaviour : Component { }
-    public class MonoBehaviour : Behaviour { }
+    public class MonoBehaviour : Component { }
 
-    public class Camera : Behaviour
+    public class Camera : Component
     {
         public static Camera main => Object.All.OfType<Camera>().FirstOrDefault();
     }
