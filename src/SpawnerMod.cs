@@ -55,10 +55,8 @@ namespace PitOfGoblinSpawner
 
                 // Typing is captured here because the search box is drawn as a label, not a text
                 // field. Backspace on an empty query does nothing.
-                string inputString = Input.inputString;
-                for (int i = 0; i < inputString.Length; i++)
+                foreach (char c in Input.inputString)
                 {
-                    char c = inputString[i];
                     if (c == '\b') { // Backspace
                         if (searchQuery.Length > 0)
                             searchQuery = searchQuery.Substring(0, searchQuery.Length - 1);
