@@ -61,7 +61,7 @@ namespace PitOfGoblinSpawner
                         if (searchQuery.Length > 0)
                             searchQuery = searchQuery.Substring(0, searchQuery.Length - 1);
                     } else if (c != '\n' && c != '\r') { // Enter
-                        searchQuery += c.ToString();
+                        searchQuery += c;
                     }
                 }
             }
